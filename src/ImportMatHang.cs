@@ -2,10 +2,10 @@ using System;
 using System.Data;
 using System.IO;
 using System.Collections.Generic;
-using DALVORIA.Database;
-using BRAMETO.BusinessLogic;
-using BRAMETO.Entity;
-using BRAMETO.Common;
+using TTN.Database;
+using TBD.BusinessLogic;
+using TBD.Entity;
+using TBD.Common;
 namespace ImportOldData
 {
     /// <summary>

@@ -187,9 +187,9 @@ namespace ImportOldData
         {
             if (i >= nhommhdata.Length)
             {
-                NhomMatHangEntity aNhomMH = new NhomMatHangEntity();
-                aNhomMH.MaNhomMH = 0;
-                return aNhomMH;
+                NhomMatHangEntity aNhomMHGoc = new NhomMatHangEntity();
+                aNhomMHGoc.MaNhomMH = 0;
+                return aNhomMHGoc;
             }
             IList<NhomMatHangEntity> aList = NhomMatHangBO.SelectByCondition("Code='" + nhommhdata[i].Replace("'", "''") + "'", "");
             if (aList.Count > 0) return aList[0];

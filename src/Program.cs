@@ -14,7 +14,7 @@ namespace ImportOldData
     /// </summary>
     class Program
     {
-        static String cs = "Data Source=203.0.113.10;Database=TBD;uid=sa;password=<password>";
+        static String cs = Common.GetAppKey("SqlConnectionString");
         /// <summary>
         /// Only UpdateHN runs here; the Import methods below must be called by hand, and ReadLine
         /// keeps the console open until Enter is pressed.

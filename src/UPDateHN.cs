@@ -1,10 +1,10 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using DALVORIA.Database;
-using BRAMETO.BusinessLogic;
-using BRAMETO.Entity;
-using BRAMETO.Common;
+using TTN.Database;
+using TBD.BusinessLogic;
+using TBD.Entity;
+using TBD.Common;
 namespace ImportOldData
 {
     /// <summary>
@@ -281,10 +281,7 @@ namespace ImportOldData
     }
     private NhomTuyenEntity GetNhomTuyen(string tenTuyen, int maNhomTuyenCha)
     {
-        // The "'" that closes the literal is passed as the second argument rather than appended to
-        // the condition, so the condition text is left without its closing quote. GetTuyen builds
-        // its query the same way.
-        IList<NhomTuyenEntity> lst = NhomTuyenBO.SelectByCondition("TenNhomTuyen=N'" + Sql(tenTuyen), "'");
+        IList<NhomTuyenEntity> lst = NhomTuyenBO.SelectByCondition("TenNhomTuyen=N'" + Sql(tenTuyen) + "'", "");
         // Looks up by name only and creates the group if missing; when names repeat, the first
         // match wins even if it sits under a different parent.
         if (lst.Count <= 0) {
@@ -302,7 +299,7 @@ namespace ImportOldData
     {
         // The staff user is resolved, and created if missing, even when the route already exists.
         NguoiDungEntity nguoidung = GetNguoiDung(tenNV.Replace(" ",""), tenNV);
-        IList<TuyenEntity> lst = TuyenBO.SelectByCondition("TenTuyen=N'" + Sql(tenTuyen), "'");
+        IList<TuyenEntity> lst = TuyenBO.SelectByCondition("TenTuyen=N'" + Sql(tenTuyen) + "'", "");
         if (lst.Count <= 0)
         {
             TuyenEntity tuyen = new TuyenEntity();
