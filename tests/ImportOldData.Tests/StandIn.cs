@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using SqlServerStandIn;
 using TBD.Common;
@@ -48,6 +50,15 @@ namespace ImportOldData.Tests
         public static DataTable Query(string sql, params object[] values)
         {
             return DatabaseFactory.CreateDatabase(DBMS.SqlServer2000).ExecuteDataTable(sql, CommandType.Text, Common.GetAppKey("SqlConnectionString"), 60, "t", Parameters(values));
+        }
+
+        /// <summary>The query's rows as "a|b;c|d;", values in the invariant culture.</summary>
+        public static string Rows(string sql)
+        {
+            string text = "";
+            foreach (DataRow dr in Query(sql).Rows)
+                text += string.Join("|", dr.ItemArray.Select(v => Convert.ToString(v, CultureInfo.InvariantCulture))) + ";";
+            return text;
         }
 
         private static Dictionary<string, object> Parameters(object[] values)

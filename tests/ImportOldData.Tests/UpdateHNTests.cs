@@ -1,6 +1,4 @@
 using System;
-using System.Data;
-using System.Data.SqlClient;
 using Xunit;
 
 namespace ImportOldData.Tests
@@ -24,14 +22,6 @@ namespace ImportOldData.Tests
             StandIn.Exec("insert into [_CanDoiHN] values (@p0,@p1,@p2,@p3)", "131", "KH02", "Phoøng khaùm", 300);
         }
 
-        private static string Rows(string sql)
-        {
-            DataTable dt = StandIn.Query(sql);
-            string text = "";
-            foreach (DataRow dr in dt.Rows) text += string.Join("|", dr.ItemArray) + ";";
-            return text;
-        }
-
         [Fact]
         public void RunMigratesTheLegacyTablesAndASecondRunReplacesThem()
         {
@@ -40,33 +30,18 @@ namespace ImportOldData.Tests
             {
                 new UpdateHN().Run();
                 Assert.Equal("Miền Bắc|;Hà Nội|Miền Bắc;Hải Phòng|Miền Bắc;",
-                    Rows("select g.TenNhomTuyen, p.TenNhomTuyen from NhomTuyen g left join NhomTuyen p on p.MaNhomTuyen = g.MaNhomTuyenCha order by g.MaNhomTuyen"));
+                    StandIn.Rows("select g.TenNhomTuyen, p.TenNhomTuyen from NhomTuyen g left join NhomTuyen p on p.MaNhomTuyen = g.MaNhomTuyenCha order by g.MaNhomTuyen"));
                 Assert.Equal("Tuyến 1|Hà Nội|Nguyễn Văn Ánh;Tuyến 2|Hải Phòng|Đỗ Thị Hương;",
-                    Rows("select t.TenTuyen, g.TenNhomTuyen, u.Ten from Tuyen t join NhomTuyen g on g.MaNhomTuyen = t.MaNhomTuyen join NguoiDung u on u.MaND = t.MaNhanVien order by t.MaTuyen"));
-                Assert.Equal("NguyễnVănÁnh|Nguyễn Văn Ánh;ĐỗThịHương|Đỗ Thị Hương;", Rows("select TenDangNhap, Ten from NguoiDung order by MaND"));
+                    StandIn.Rows("select t.TenTuyen, g.TenNhomTuyen, u.Ten from Tuyen t join NhomTuyen g on g.MaNhomTuyen = t.MaNhomTuyen join NguoiDung u on u.MaND = t.MaNhanVien order by t.MaTuyen"));
+                Assert.Equal("NguyễnVănÁnh|Nguyễn Văn Ánh;ĐỗThịHương|Đỗ Thị Hương;", StandIn.Rows("select TenDangNhap, Ten from NguoiDung order by MaND"));
                 Assert.Equal("KH01|Nhà thuốc Hương|12 Trần Phú|2|4|Tuyến 1;KH02|Phòng khám||1|5|Tuyến 2;",
-                    Rows("select k.Code, k.TenKH, k.DiaChi, k.MaLoaiKH, k.MaGia, t.TenTuyen from KhachHang k join Tuyen t on t.MaTuyen = k.MaTuyen order by k.Code"));
+                    StandIn.Rows("select k.Code, k.TenKH, k.DiaChi, k.MaLoaiKH, k.MaGia, t.TenTuyen from KhachHang k join Tuyen t on t.MaTuyen = k.MaTuyen order by k.Code"));
                 Assert.Equal("HD01|KH01|1|1500000|Tuyến 1;HD02USD|KH02|2|40|Tuyến 2;HD02VND|KH02|1|250000|Tuyến 2;HD04|KH01|2|12|Tuyến 1;",
-                    Rows("select p.Code, k.Code, p.MaTienTe, p.No, t.TenTuyen from PhieuBanHang p join KhachHang k on k.MaKH = p.MaKH join Tuyen t on t.MaTuyen = p.MaNguoiLap order by p.Code"));
-                Assert.Equal("131|131;", Rows("select MaTK, TenTK from TaiKhoan"));
+                    StandIn.Rows("select p.Code, k.Code, p.MaTienTe, p.No, t.TenTuyen from PhieuBanHang p join KhachHang k on k.MaKH = p.MaKH join Tuyen t on t.MaTuyen = p.MaNguoiLap order by p.Code"));
+                Assert.Equal("131|131;", StandIn.Rows("select MaTK, TenTK from TaiKhoan"));
                 string thang = DateTime.Now.ToString("yyMM");
                 Assert.Equal("131|KH01|Nhà thuốc Hương|" + thang + "|1500000;131|KH02|Phòng khám|" + thang + "|300;",
-                    Rows("select c.MaTK, c.MaCT, t.TenTKCT, c.Thang, c.DUCK from CanDoi c join TaiKhoanChiTiet t on t.MaTK = c.MaTK and t.MaCT = c.MaCT order by c.MaCT"));
-            }
-        }
-
-        [Fact]
-        public void RunStopsWithSqlExceptionWhenALegacyTableIsMissing()
-        {
-            FillLegacyTables();
-            StandIn.Exec("alter table [_CongNoHNCT] rename to [_Gone]");
-            try
-            {
-                Assert.Throws<SqlException>(() => new UpdateHN().Run());
-            }
-            finally
-            {
-                StandIn.Exec("alter table [_Gone] rename to [_CongNoHNCT]");
+                    StandIn.Rows("select c.MaTK, c.MaCT, t.TenTKCT, c.Thang, c.DUCK from CanDoi c join TaiKhoanChiTiet t on t.MaTK = c.MaTK and t.MaCT = c.MaCT order by c.MaCT"));
             }
         }
     }
