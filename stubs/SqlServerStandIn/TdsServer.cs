@@ -76,7 +76,11 @@ namespace SqlServerStandIn
                     BinaryWriter reply = new BinaryWriter(new MemoryStream(), Encoding.Unicode);
                     if (type == 0x12) reply.Write(PreloginReply);
                     else if (type == 0x10) WriteLoginAck(reply);
-                    else if (type == 0x01) Execute(conn, Encoding.Unicode.GetString(message, BitConverter.ToInt32(message, 0), message.Length - BitConverter.ToInt32(message, 0)), new Dictionary<string, object>(), reply);
+                    else if (type == 0x01)
+                    {
+                        int headers = BitConverter.ToInt32(message, 0);
+                        Execute(conn, Encoding.Unicode.GetString(message, headers, message.Length - headers), new Dictionary<string, object>(), reply);
+                    }
                     else if (type == 0x03) ExecuteRpc(conn, message, reply);
                     Send(stream, ((MemoryStream)reply.BaseStream).ToArray());
                 }

@@ -1,4 +1,5 @@
--- The older Hanoi tables that UpdateHN.Run reads, as copied into the database; names in VNI text.
+-- Sample data for the SQL Server stand-in: the older Hanoi tables that UpdateHN.Run reads, as copied
+-- into the database, names in VNI text.
 create table [_TuyenHN] (NhomTuyen1 nvarchar(255), NhomTuyen2 nvarchar(255), NhanVien nvarchar(255), TenTuyen nvarchar(255));
 insert into [_TuyenHN] values (N'Mieàn Baéc', N'Haø Noäi', N'Nguyeãn Vaên AÙnh', N'Tuyeán 1');
 insert into [_TuyenHN] values (N'Mieàn Baéc', N'Haø Noäi', N'Ñoã Thò Höông', N'Tuyeán 2');

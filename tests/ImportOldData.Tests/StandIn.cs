@@ -44,28 +44,19 @@ namespace ImportOldData.Tests
 
         public static void Exec(string sql, params object[] values)
         {
-            DatabaseFactory.CreateDatabase(DBMS.SqlServer2000).ExecuteNonQuery(sql, CommandType.Text, Common.GetAppKey("SqlConnectionString"), 60, Parameters(values));
-        }
-
-        public static DataTable Query(string sql, params object[] values)
-        {
-            return DatabaseFactory.CreateDatabase(DBMS.SqlServer2000).ExecuteDataTable(sql, CommandType.Text, Common.GetAppKey("SqlConnectionString"), 60, "t", Parameters(values));
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            for (int i = 0; i < values.Length; i++) parameters["p" + i] = values[i];
+            DatabaseFactory.CreateDatabase(DBMS.SqlServer2000).ExecuteNonQuery(sql, CommandType.Text, Common.GetAppKey("SqlConnectionString"), 60, parameters);
         }
 
         /// <summary>The query's rows as "a|b;c|d;", values in the invariant culture.</summary>
         public static string Rows(string sql)
         {
             string text = "";
-            foreach (DataRow dr in Query(sql).Rows)
+            DataTable dt = DatabaseFactory.CreateDatabase(DBMS.SqlServer2000).ExecuteDataTable(sql, CommandType.Text, Common.GetAppKey("SqlConnectionString"), 60, "t");
+            foreach (DataRow dr in dt.Rows)
                 text += string.Join("|", dr.ItemArray.Select(v => Convert.ToString(v, CultureInfo.InvariantCulture))) + ";";
             return text;
-        }
-
-        private static Dictionary<string, object> Parameters(object[] values)
-        {
-            Dictionary<string, object> parameters = new Dictionary<string, object>();
-            for (int i = 0; i < values.Length; i++) parameters["p" + i] = values[i];
-            return parameters;
         }
     }
 }

@@ -68,7 +68,8 @@ namespace TBD.BusinessLogic
                 object v = p.GetValue(e);
                 values[p.Name] = v == null || (v is DateTime && (DateTime)v == default(DateTime)) ? DBNull.Value : v;
             }
-            PropertyInfo identity = keys.Length == 1 && typeof(T).GetProperty(keys[0]).PropertyType == typeof(int) ? typeof(T).GetProperty(keys[0]) : null;
+            PropertyInfo key = typeof(T).GetProperty(keys[0]);
+            PropertyInfo identity = keys.Length == 1 && key.PropertyType == typeof(int) ? key : null;
             if (identity != null && (int)identity.GetValue(e) == 0)
             {
                 string id = Db.ExecuteScalar(Insert(values.Keys.Where(c => c != identity.Name)) + "; SELECT SCOPE_IDENTITY()", CommandType.Text, Conn, 60, values);
