@@ -57,9 +57,9 @@ namespace ImportOldData
                 IList<TuyenEntity> aListTuyen = TuyenBO.SelectByCondition("TenTuyen=N'" + TUYEN.Replace("'", "''") + "'", "");
                 if (aListTuyen.Count > 0)
                 {
-                    // The creator field takes the route id when the route name matches; otherwise
-                    // it is left at its default.
-                    aPhieuBanHang.MaNguoiLap = (int)aListTuyen[0].MaTuyen;
+                    // The creator field takes the route's staff user when the route name matches;
+                    // otherwise it is left at its default.
+                    aPhieuBanHang.MaNguoiLap = (int)aListTuyen[0].MaNhanVien;
                 }
                 PhieuBanHangBO.SavePhieuBanHang(aPhieuBanHang);
                 Console.WriteLine(aPhieuBanHang.Code);

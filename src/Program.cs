@@ -211,9 +211,7 @@ namespace ImportOldData
             IList<NhomMatHangEntity> aList = null;
             if (nhomMHCha == null)
             {
-                // With no parent, the first group with this code is matched at any level of the
-                // tree.
-                aList = NhomMatHangBO.SelectByCondition("Code='" + code.Replace("'", "''") + "'","");
+                aList = NhomMatHangBO.SelectByCondition("Code='" + code.Replace("'", "''") + "' AND MaNhomMHCha=0","");
             }
             else
             {

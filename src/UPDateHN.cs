@@ -139,8 +139,8 @@ namespace ImportOldData
             TuyenEntity tuyen = GetTuyen(strMaTuyen, strTenTuyen);
             // makho is computed but never stored.
             int makho = (dr["Kho"].ToString() == "Lab") ? 1 : 2;
-            float noVND = Common.ParseFloat(dr["NoCKVND"] + "");
-            float noUSD = Common.ParseFloat(dr["NoCKUSD"] + "");
+            double noVND = Common.ParseDouble(dr["NoCKVND"] + "");
+            double noUSD = Common.ParseDouble(dr["NoCKUSD"] + "");
             if (noVND > 0)
             {
                 PhieuBanHangEntity phieubanhang = new PhieuBanHangEntity();
@@ -152,8 +152,7 @@ namespace ImportOldData
                 phieubanhang.MaTienTe = 1;
                 phieubanhang.Mua = noVND;
                 phieubanhang.No = noVND;
-                // MaNguoiLap is given the route id, not a user id.
-                phieubanhang.MaNguoiLap = tuyen.MaTuyen;
+                phieubanhang.MaNguoiLap = tuyen.MaNhanVien;
                 phieubanhang.Ngay = new DateTime(2010, 1, 1);
                 phieubanhang.NgayTao = DateTime.Now;
                 phieubanhang.NgaySua = DateTime.Now;
@@ -170,7 +169,7 @@ namespace ImportOldData
                 phieubanhang.MaTienTe = 2;
                 phieubanhang.Mua = noUSD;
                 phieubanhang.No = noUSD;
-                phieubanhang.MaNguoiLap = tuyen.MaTuyen;
+                phieubanhang.MaNguoiLap = tuyen.MaNhanVien;
                 phieubanhang.Ngay = new DateTime(2010,1,1);
                 phieubanhang.NgayTao = DateTime.Now;
                 phieubanhang.NgaySua = DateTime.Now;
@@ -203,8 +202,8 @@ namespace ImportOldData
             string strMaTuyen = dr["MaTuyen"] + "";
             TuyenEntity tuyen = GetTuyen(strMaTuyen, strTenTuyen);
             int makho = (dr["Kho"].ToString() == "Lab") ? 1 : 2;
-            float noVND = Common.ParseFloat(dr["NoCKVND"] + "");
-            float noUSD = Common.ParseFloat(dr["NoCKUSD"] + "");
+            double noVND = Common.ParseDouble(dr["NoCKVND"] + "");
+            double noUSD = Common.ParseDouble(dr["NoCKUSD"] + "");
             if (noVND > 0)
             {
                 PhieuBanHangEntity phieubanhang = new PhieuBanHangEntity();
@@ -216,7 +215,7 @@ namespace ImportOldData
                 phieubanhang.MaTienTe = 1;
                 phieubanhang.Mua = noVND;
                 phieubanhang.No = noVND;
-                phieubanhang.MaNguoiLap = tuyen.MaTuyen;
+                phieubanhang.MaNguoiLap = tuyen.MaNhanVien;
                 phieubanhang.Ngay = dtmNgay;
                 phieubanhang.NgayTao = DateTime.Now;
                 phieubanhang.NgaySua = DateTime.Now;
@@ -234,7 +233,7 @@ namespace ImportOldData
                 phieubanhang.MaTienTe = 2;
                 phieubanhang.Mua = noUSD;
                 phieubanhang.No = noUSD;
-                phieubanhang.MaNguoiLap = tuyen.MaTuyen;
+                phieubanhang.MaNguoiLap = tuyen.MaNhanVien;
                 phieubanhang.Ngay = dtmNgay;
                 phieubanhang.NgayTao = DateTime.Now;
                 phieubanhang.NgaySua = DateTime.Now;
@@ -261,7 +260,7 @@ namespace ImportOldData
             string strMaTK = dr["TK"] + "";
             string strMaTKCT = dr["TKCT"] + "";
             string strTenTKCT = dr["TenTK"] + "";
-            float duCK = Common.ParseFloat(dr["DuCK"] + "");
+            double duCK = Common.ParseDouble(dr["DuCK"] + "");
             // The account code is also used as its name when the account has to be created.
             TaiKhoanEntity taikhoan = GetTK(strMaTK, strMaTK);
             TaiKhoanChiTietEntity taikhoanchitiet = GetTKCT(strMaTKCT, strTenTKCT, strMaTK);
