@@ -11,7 +11,6 @@ namespace ImportOldData.Tests
         {
             Assert.Equal(0, Common.ParseDouble("10%"));
             Assert.Equal(0, Common.ParseInt("B"));
-            Assert.Equal(0, Common.ParseFloat(""));
             Assert.Equal(2.5, Common.ParseDouble(2.5.ToString()));
             Assert.Equal(1, Common.ParseInt("1"));
         }

@@ -21,12 +21,6 @@ namespace TBD.Common
             return int.TryParse(s, out value) ? value : 0;
         }
 
-        public static float ParseFloat(string s)
-        {
-            float value;
-            return float.TryParse(s, out value) ? value : 0;
-        }
-
         /// <summary>The appSettings value of the program's config file.</summary>
         public static string GetAppKey(string key)
         {
