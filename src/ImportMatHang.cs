@@ -28,26 +28,26 @@ namespace ImportOldData
             String parent = sr.ReadLine();
             while (true)
             {
-                String lines = sr.ReadLine();
+                String child = sr.ReadLine();
                 // A null at end of file also counts as blank through the + "" concatenation.
-                if (lines + "" == "")
+                if (child + "" == "")
                 {
                     parent = sr.ReadLine();
                     if (parent + "" == "") break;
                     else continue;
                 }
                 //Child
-                IList<MatHangEntity> lstParent = MatHangBO.SelectByCondition("MatHang.Code='" + Sql(lines) +"'", "");
+                IList<MatHangEntity> lstChild = MatHangBO.SelectByCondition("MatHang.Code='" + Sql(child) +"'", "");
                 //Parent
-                IList<MatHangEntity> lstChild = MatHangBO.SelectByCondition("MatHang.Code='" + Sql(parent) + "'", "");
+                IList<MatHangEntity> lstParent = MatHangBO.SelectByCondition("MatHang.Code='" + Sql(parent) + "'", "");
                 // Links are skipped when either code is not already a product, so products must be
                 // imported first.
-                if (lstParent.Count == 0 || lstChild.Count == 0) continue;
-                // The product read from the current line, despite its variable name, gets the
-                // block's header product as its parent.
-                lstParent[0].MaMHCha = lstChild[0].MaMH;
-                MatHangBO.SaveMatHang(lstParent[0]);
-                Console.WriteLine(lstParent[0].Code + "->" + lstChild[0].Code);
+                if (lstChild.Count == 0 || lstParent.Count == 0) continue;
+                // The product read from the current line gets the block's header product as its
+                // parent.
+                lstChild[0].MaMHCha = lstParent[0].MaMH;
+                MatHangBO.SaveMatHang(lstChild[0]);
+                Console.WriteLine(lstChild[0].Code + "->" + lstParent[0].Code);
             }
             sr.Close();
         }
