@@ -59,7 +59,7 @@ namespace ImportOldData
                 {
                     // The creator field takes the route's staff user when the route name matches;
                     // otherwise it is left at its default.
-                    aPhieuBanHang.MaNguoiLap = (int)aListTuyen[0].MaNhanVien;
+                    aPhieuBanHang.MaNguoiLap = aListTuyen[0].MaNhanVien;
                 }
                 PhieuBanHangBO.SavePhieuBanHang(aPhieuBanHang);
                 Console.WriteLine(aPhieuBanHang.Code);

@@ -218,7 +218,7 @@ namespace ImportOldData
                 aList = NhomMatHangBO.SelectByCondition("Code='" + code.Replace("'", "''") + "' AND MaNhomMHCha=" + nhomMHCha.MaNhomMH,"");
             }
 
-            if (aList.Count > 0) return aList[0] as NhomMatHangEntity;
+            if (aList.Count > 0) return aList[0];
             NhomMatHangEntity aNhomMH = new NhomMatHangEntity();
             aNhomMH.Code = code;
             aNhomMH.TenNhomMH = tenNhomMH;
