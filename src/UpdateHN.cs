@@ -278,14 +278,14 @@ namespace ImportOldData
             Console.WriteLine("Write Can Doi " + candoi.MaCanDoi);
         }
     }
-    private NhomTuyenEntity GetNhomTuyen(string tenTuyen, int maNhomTuyenCha)
+    private NhomTuyenEntity GetNhomTuyen(string tenNhomTuyen, int maNhomTuyenCha)
     {
-        IList<NhomTuyenEntity> lst = NhomTuyenBO.SelectByCondition("TenNhomTuyen=N'" + Sql(tenTuyen) + "'", "");
+        IList<NhomTuyenEntity> lst = NhomTuyenBO.SelectByCondition("TenNhomTuyen=N'" + Sql(tenNhomTuyen) + "'", "");
         // Looks up by name only and creates the group if missing; when names repeat, the first
         // match wins even if it sits under a different parent.
         if (lst.Count <= 0) {
             NhomTuyenEntity nhomtuyen = new NhomTuyenEntity();
-            nhomtuyen.TenNhomTuyen = tenTuyen;
+            nhomtuyen.TenNhomTuyen = tenNhomTuyen;
             nhomtuyen.MaNhomTuyenCha = maNhomTuyenCha;
             NhomTuyenBO.SaveNhomTuyen(nhomtuyen);
             return nhomtuyen;
@@ -372,12 +372,12 @@ namespace ImportOldData
         IList<TaiKhoanChiTietEntity> lst = TaiKhoanChiTietBO.SelectByCondition("MaCT=N'" + Sql(maTKCT) + "' and MaTK='" + Sql(maTK)+"'", "");
         if (lst.Count <= 0)
         {
-            TaiKhoanChiTietEntity taikhoan = new TaiKhoanChiTietEntity();
-            taikhoan.MaCT = maTKCT;
-            taikhoan.TenTKCT = tenTKCT;
-            taikhoan.MaTK = maTK;
-            TaiKhoanChiTietBO.SaveTaiKhoanChiTiet(taikhoan);
-            return taikhoan;
+            TaiKhoanChiTietEntity taikhoanchitiet = new TaiKhoanChiTietEntity();
+            taikhoanchitiet.MaCT = maTKCT;
+            taikhoanchitiet.TenTKCT = tenTKCT;
+            taikhoanchitiet.MaTK = maTK;
+            TaiKhoanChiTietBO.SaveTaiKhoanChiTiet(taikhoanchitiet);
+            return taikhoanchitiet;
         }
         else
         {
